@@ -31,7 +31,6 @@ namespace Resto.Front.Api
 
 namespace Resto.Front.Api.Attributes
 {
-    [AttributeUsage(AttributeTargets.Class)]
     public class PluginLicenseModuleIdAttribute : Attribute
     {
         public PluginLicenseModuleIdAttribute(int moduleId)

@@ -7,8 +7,7 @@ namespace System.ServiceProcess
 {
     public enum ServiceControllerStatus
     {
-        Stopped = 1,
-        StartPending,
+        Stopped,
         StopPending,
         Running
     }
