@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Printing;
+using System.Runtime.CompilerServices;
 using Resto.Front.Api;
 
 namespace LormeDor.Front.PrinterQueueMonitoring
@@ -12,13 +13,14 @@ namespace LormeDor.Front.PrinterQueueMonitoring
     class Printer
     {
         /// <summary>
-        /// Set when jobs are first seen waiting and cleared after each purge; a later tick compares
-        /// it against the downtime interval.
+        /// Set when jobs are first seen waiting and cleared after each purge or when the queue is
+        /// found empty; a later tick compares it against the downtime interval.
         /// </summary>
         private static DateTime? downTime;
 
         public static bool isPluginStart = true;
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public static void CheckQueue()
         {
             try
@@ -31,12 +33,11 @@ namespace LormeDor.Front.PrinterQueueMonitoring
 
                 if (printQueue.NumberOfJobs > 0)
                 {
-                    // On the first check that finds jobs, they are purged at once, with no waiting
-                    // for the count or downtime rules.
+                    // Jobs found by the first check after the start are purged at once, with no
+                    // waiting for the count or downtime rules.
                     if (isPluginStart)
                     {
                         ClearQueue();
-                        isPluginStart = false;
                     }
                     else if (downTime != null && downTime.Value.AddMinutes(Settings.DowntimeInterval) < DateTime.Now)
                     {
@@ -55,6 +56,9 @@ namespace LormeDor.Front.PrinterQueueMonitoring
                     }
                     else PluginContext.Log.Error("Unhandled event");
                 }
+                else downTime = null;
+
+                isPluginStart = false;
             }
             catch (Exception ex)
             {

@@ -22,13 +22,22 @@ namespace LormeDor.Front.PrinterQueueMonitoring
 
             PluginContext.Operations.AddNotificationMessage("PrinterQueueMonitoring plugin started", "PrinterQueueMonitoring");
 
-            Printer.CheckQueue();
+            try
+            {
+                Printer.CheckQueue();
+            }
+            catch
+            {
+                // A failed start releases its timer, since the host gets no plug-in to dispose.
+                Dispose();
+                throw;
+            }
         }
 
         public void Dispose()
         {
-            // Only stops the timer; a tick already in progress still finishes.
-            Timer.aTimer.Stop();
+            // Only releases the timer; a tick already in progress still finishes.
+            Timer.aTimer.Dispose();
         }
     }
 }

@@ -13,8 +13,8 @@ namespace LormeDor.Front.PrinterQueueMonitoring
             aTimer = new System.Timers.Timer((Settings.Interval * 1000));
 
             aTimer.Elapsed += OnTimedEvent;
-            // Ticks fire on a thread-pool thread and can overlap if a check runs longer than the
-            // interval.
+            // Ticks fire on a thread-pool thread; one that comes while a check still runs waits
+            // for it, since CheckQueue is synchronized.
             aTimer.AutoReset = true;
             aTimer.Enabled = true;
         }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Printing;
+using System.Reflection;
 using System.ServiceProcess;
 using System.Threading;
 using LormeDor.Front.PrinterQueueMonitoring.Properties;
@@ -13,8 +14,9 @@ using Xunit;
 namespace LormeDor.Front.PrinterQueueMonitoring.Tests
 {
     /// <summary>
-    /// Each test starts with an empty stand-in spool folder holding the "Zebra DS420" printer, reads
-    /// what the plug-in logs to standard output, and gets back the settings it changed.
+    /// Each test starts with an empty stand-in spool folder holding the "Zebra DS420" printer and no
+    /// downtime stamp, reads what the plug-in logs to standard output, and gets back the settings it
+    /// changed.
     /// </summary>
     public abstract class PluginTest : IDisposable
     {
@@ -27,6 +29,7 @@ namespace LormeDor.Front.PrinterQueueMonitoring.Tests
         {
             Directory.Delete(spool, true);
             Directory.CreateDirectory(Path.Combine(spool, "Zebra DS420"));
+            typeof(Printer).GetField("downTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             Console.SetOut(TextWriter.Synchronized(output));
         }
 
@@ -75,6 +78,19 @@ namespace LormeDor.Front.PrinterQueueMonitoring.Tests
             Assert.DoesNotContain(jobs, File.Exists);
             Assert.False(Printer.isPluginStart);
             Assert.False(Timer.aTimer.Enabled);
+        }
+
+        [Fact]
+        public void JobsQueuedAfterAStartWithAnEmptyQueueWaitForTheRules()
+        {
+            Printer.isPluginStart = true;
+            new PrinterQueueMonitoring().Dispose();
+
+            var jobs = AddJobs(1);
+            Printer.CheckQueue();
+
+            Assert.Contains("Down time set", Log);
+            Assert.True(File.Exists(jobs[0]));
         }
 
         [Fact]
@@ -148,6 +164,23 @@ namespace LormeDor.Front.PrinterQueueMonitoring.Tests
             Assert.Contains("Exceeded down time interval", Log);
             Assert.Contains("Print queue cleared (0)", Log);
             Assert.False(File.Exists(jobs[0]));
+        }
+
+        [Fact]
+        public void DowntimeStartsAgainAfterTheQueueDrains()
+        {
+            Set("DowntimeIntervalMin", "1");
+            var printed = AddJobs(1);
+            Printer.CheckQueue();
+            File.Delete(printed[0]);
+            Printer.CheckQueue();
+
+            Thread.Sleep(61000);
+            var later = AddJobs(1);
+            Printer.CheckQueue();
+
+            Assert.DoesNotContain("Exceeded down time interval", Log);
+            Assert.True(File.Exists(later[0]));
         }
 
         [Fact]
